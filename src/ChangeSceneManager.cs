@@ -1,0 +1,77 @@
+using UnityEngine;
+
+public class ChangeSceneManager : MonoBehaviour {	
+	private static ChangeSceneManager instance;	
+	private ExitPopup popup;
+	private bool newSceneRequested=false;
+	void Awake(){
+		instance=this;
+	}
+	
+	void Update(){
+		
+		if(!newSceneRequested && Input.GetKeyDown(KeyCode.Escape)) {
+			switch(Application.loadedLevel){
+				case (int) AppConfig.Scenes.Viewer:{
+					if(AppConfig.models!=null){
+						LoadScene(AppConfig.Scenes.Configurator);
+					}else{
+						LoadScene(AppConfig.Scenes.Mainmenu);					
+					}
+					break;
+				}					
+				case (int) AppConfig.Scenes.Ar:{
+					LoadScene(AppConfig.Scenes.Mainmenu);					
+					break;
+				}
+				case (int) AppConfig.Scenes.Data:{
+					Configurator configurator=Camera.mainCamera.GetComponent<Configurator>();
+					configurator.buttonCLicked(-1);
+					break;
+				}
+				case (int) AppConfig.Scenes.Mainmenu:{
+					showExitPopup();
+					break;
+				}	
+				case (int) AppConfig.Scenes.Terms:{
+					Application.Quit();
+					break;
+				}													
+			}			
+		}	
+	}
+	
+	private void showExitPopup(){
+		if(popup==null){
+			GameObject windowObject=Instantiate(Resources.Load("popupWindow")) as GameObject;	
+			popup=windowObject.AddComponent<ExitPopup>();
+			popup.setPopup();
+		}else{
+			popup.setVisible(true);
+		}
+	}
+	
+	public static void LoadScene(AppConfig.Scenes scene){
+		if(!instance.newSceneRequested){	
+			switch (Application.loadedLevel) {
+			case (int)AppConfig.Scenes.Viewer:
+			case (int)AppConfig.Scenes.Ar:{
+				WheelVariations.UnloadAllBundles();
+				break;
+			}	
+			case (int)AppConfig.Scenes.Data:{
+				break;
+			}
+			case (int)AppConfig.Scenes.Mainmenu:{
+				break;
+			}
+			case (int)AppConfig.Scenes.Terms:{
+				break;
+			}
+			}
+			instance.newSceneRequested=true;
+			Application.LoadLevelAsync((int)scene);
+			Loading.Enable(true);
+		}
+	}
+}
