@@ -342,7 +342,7 @@ public class GUIWrapper:MonoBehaviour
 	/// A positive groupID together with allGroup marks the whole group through GUIManager;
 	/// otherwise only this element is marked and is refreshed in its next Update.
 	/// </summary>
-	public void invalidate (bool allGroup)
+	public void invalidate (bool allGroup = false)
 	{
 		if (allGroup && groupID > 0) {
 			GUIManager.setGroupInvalidate(groupID);

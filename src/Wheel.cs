@@ -449,7 +449,7 @@ public static class WheelData
 	/// gets one entry per matching colour, so it can be longer than the result and is not
 	/// index-aligned with it. Both arrays are empty when nothing matches.
 	/// </summary>
-	public static Model[] getModelsBy (int diam, float pcd, int[] ets, string mont, string bore, ref Color[] colors)
+	public static Model[] getModelsBy (int diam, float pcd, int[] ets, string mont, string bore, out Color[] colors)
 	{
 		bool addModel;
 		bool addColor;
