@@ -1,6 +1,9 @@
 using System;
+using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
+using System.Net;
+using System.Net.Sockets;
 
 /// <summary>
 /// Runs the player as the README starts it: the content server on a free loopback port, the player
@@ -13,7 +16,18 @@ public sealed class Harness : IDisposable
 	private Process server;
 	public readonly string Data = Directory.CreateTempSubdirectory("player").FullName;
 	public string Content = Path.Combine(Root, "stubs/server/content");
-	public string Proxy;
+	public readonly string Proxy;
+	public readonly List<string> Requests = new List<string>();
+	private Process player;
+	private readonly System.Text.StringBuilder printed = new System.Text.StringBuilder();
+
+	public Harness()
+	{
+		TcpListener free = new TcpListener(IPAddress.Loopback, 0);
+		free.Start();
+		Proxy = "http://127.0.0.1:" + ((IPEndPoint)free.LocalEndpoint).Port;
+		free.Stop();
+	}
 
 	private static string findRoot()
 	{
@@ -41,15 +55,21 @@ public sealed class Harness : IDisposable
 
 	public void StartServer()
 	{
-		ProcessStartInfo info = new ProcessStartInfo("dotnet", Path.Combine(Root, "stubs/server/" + build + "server.dll") + " --port " + (Proxy == null ? "0" : new Uri(Proxy).Port.ToString()) + " --root " + Content);
+		ProcessStartInfo info = new ProcessStartInfo("dotnet", Path.Combine(Root, "stubs/server/" + build + "server.dll") + " --port " + new Uri(Proxy).Port + " --root " + Content);
 		info.RedirectStandardOutput = true;
 		server = Process.Start(info);
 		string line;
 		while ((line = server.StandardOutput.ReadLine()) != null && !line.StartsWith("listening on ")) {
 		}
-		Proxy = "http://" + line.Substring("listening on ".Length);
 		Process running = server;
-		new System.Threading.Thread(() => running.StandardOutput.ReadToEnd()) { IsBackground = true }.Start();
+		new System.Threading.Thread(() => {
+			string request;
+			while ((request = running.StandardOutput.ReadLine()) != null) {
+				lock (Requests) {
+					Requests.Add(request);
+				}
+			}
+		}) { IsBackground = true }.Start();
 	}
 
 	public void StopServer()
@@ -62,21 +82,58 @@ public sealed class Harness : IDisposable
 	}
 
 	/// <summary>
-	/// Runs the player on the commands, one a line, and returns all that it printed.
+	/// Starts the player; the commands follow with Send.
 	/// </summary>
-	public string Play(params string[] commands)
+	public void Launch()
 	{
 		ProcessStartInfo info = new ProcessStartInfo("dotnet", Path.Combine(Root, "player/" + build + "player.dll") + " --data " + Data);
 		info.RedirectStandardInput = true;
 		info.RedirectStandardOutput = true;
-		info.Environment["http_proxy"] = Proxy ?? "http://127.0.0.1:9";
-		using (Process player = Process.Start(info)) {
-			player.StandardInput.Write(string.Join("\n", commands) + "\nquit\n");
-			player.StandardInput.Close();
-			string output = player.StandardOutput.ReadToEnd();
-			player.WaitForExit();
-			return output;
+		info.Environment["http_proxy"] = Proxy;
+		player = Process.Start(info);
+	}
+
+	public void Send(params string[] commands)
+	{
+		player.StandardInput.Write(string.Join("\n", commands) + "\n");
+		player.StandardInput.Flush();
+	}
+
+	/// <summary>
+	/// Reads what the player prints until a line holds the text.
+	/// </summary>
+	public void Expect(string text)
+	{
+		string line;
+		while ((line = player.StandardOutput.ReadLine()) != null) {
+			printed.AppendLine(line);
+			if (line.Contains(text)) {
+				return;
+			}
 		}
+	}
+
+	/// <summary>
+	/// Ends the commands with quit and returns all that the player printed.
+	/// </summary>
+	public string Finish()
+	{
+		Send("quit");
+		player.StandardInput.Close();
+		printed.Append(player.StandardOutput.ReadToEnd());
+		player.WaitForExit();
+		player.Dispose();
+		return printed.ToString();
+	}
+
+	/// <summary>
+	/// Runs the player on the commands, one a line, and returns all that it printed.
+	/// </summary>
+	public string Play(params string[] commands)
+	{
+		Launch();
+		Send(commands);
+		return Finish();
 	}
 
 	public void Dispose()
