@@ -139,7 +139,8 @@ public static partial class Scenes
 			}
 		}
 		if (Camera.main != null) {
-			Console.WriteLine("camera " + Camera.main.name + " pos " + Camera.main.transform.position);
+			QCARBehaviour feed = Camera.main.GetComponent<QCARBehaviour>();
+			Console.WriteLine("camera " + Camera.main.name + " pos " + Camera.main.transform.position + (feed != null && feed.enabled ? " feed on" : string.Empty));
 		}
 	}
 }
