@@ -2,8 +2,10 @@ using System;
 using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
+using System.Linq;
 using System.Net;
 using System.Net.Sockets;
+using System.Text.RegularExpressions;
 
 /// <summary>
 /// Runs the player as the README starts it: the content server on a free loopback port, the player
@@ -36,6 +38,42 @@ public sealed class Harness : IDisposable
 			dir = Path.GetDirectoryName(dir);
 		}
 		return dir;
+	}
+
+	/// <summary>
+	/// The centre colour of a shipped picture, as `screen` prints it.
+	/// </summary>
+	public static string Colour(string picture)
+	{
+		UnityEngine.Texture2D t = new UnityEngine.Texture2D(0, 0);
+		t.LoadImage(File.ReadAllBytes(Path.Combine(Root, "stubs/server/content/data/app/images", picture + ".png")));
+		UnityEngine.Color32 c = t.GetPixel(t.width / 2, t.height / 2);
+		return string.Format("#{0:X2}{1:X2}{2:X2}", c.r, c.g, c.b);
+	}
+
+	/// <summary>
+	/// The lines of a `screen` listing about elements whose name starts so.
+	/// </summary>
+	public static string[] Lines(string screen, string element)
+	{
+		return screen.Split('\n').Where(l => l.StartsWith("gui " + element)).ToArray();
+	}
+
+	/// <summary>
+	/// The `screen` listings in what the player printed, each starting at its scene number.
+	/// </summary>
+	public static string[] Screens(string output)
+	{
+		return ("\n" + output).Split("\nscene ").Where(s => Regex.IsMatch(s, "^\\d+\n")).ToArray();
+	}
+
+	/// <summary>
+	/// The tap command for the centre of the first element on the line that holds the text.
+	/// </summary>
+	public static string TapOn(string screen, string text)
+	{
+		Match r = Regex.Match(screen.Split('\n').First(l => l.Contains(text)), @"rect \((-?\d+), (-?\d+), (\d+), (\d+)\)");
+		return "tap " + (int.Parse(r.Groups[1].Value) + int.Parse(r.Groups[3].Value) / 2) + " " + (int.Parse(r.Groups[2].Value) + int.Parse(r.Groups[4].Value) / 2);
 	}
 
 	/// <summary>
@@ -90,6 +128,7 @@ public sealed class Harness : IDisposable
 		info.RedirectStandardInput = true;
 		info.RedirectStandardOutput = true;
 		info.Environment["http_proxy"] = Proxy;
+		printed.Clear();
 		player = Process.Start(info);
 	}
 
