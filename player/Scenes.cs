@@ -135,7 +135,8 @@ public static partial class Scenes
 		foreach (Renderer renderer in (Renderer[])UnityEngine.Object.FindObjectsOfType(typeof(Renderer))) {
 			if (renderer.enabled) {
 				Transform t = renderer.transform;
-				Console.WriteLine("object " + t.name + " pos " + t.position + " scale " + t.lossyScale);
+				string[] materials = Array.ConvertAll(renderer.sharedMaterials, m => m.name);
+				Console.WriteLine("object " + t.name + " pos " + t.position + " scale " + t.lossyScale + " material " + string.Join(", ", materials));
 			}
 		}
 		if (Camera.main != null) {

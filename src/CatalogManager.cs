@@ -117,6 +117,7 @@ public abstract class CatalogManager : MonoBehaviour {
 	public void setMode(CatalogMode mode){
 		this.mode=mode;
 		init();
+		GUIManager.Instance.refresh();
 	}
 	
 	public virtual void init(){
