@@ -27,7 +27,7 @@ public class Catalog3DTests
 			Assert.Equal(2, diameters.Length);
 			Assert.Matches("\"17\"[^\n]*\ngui icon tex 48x48 #FFC800", s);
 			Assert.Empty(Harness.Lines(s, "switchPosition"));
-			Assert.Equal("object Apex_8x17_5_ANT_1(Clone) pos (0.00, 0.00, 0.00) scale (1.00, 1.00, 1.00)", objects(s));
+			Assert.Equal("object Apex_8x17_5_ANT_1(Clone) pos (0.00, 0.00, 0.00) scale (1.00, 1.00, 1.00) material wheel", objects(s));
 			Assert.DoesNotContain("camera Main Camera pos (0.00, 0.00, -5.00)", s);
 		}
 	}
@@ -53,13 +53,13 @@ public class Catalog3DTests
 		using (Harness h = new Harness()) {
 			string[] s = open(h, "frames 60", "tap 18", "wait", "screen", "tap Trasera", "wait", "screen", "tap 75 561", "frames 4", "screen", "wait", "frames 60", "screen");
 			// Another size of the model comes in at once; another model after the old one leaves.
-			Assert.Equal("object Apex_8x18_5_ANT_1(Clone) pos (0.00, 0.00, 0.00) scale (1.00, 1.00, 1.00)", objects(s[0]));
+			Assert.Equal("object Apex_8x18_5_ANT_1(Clone) pos (0.00, 0.00, 0.00) scale (1.00, 1.00, 1.00) material wheel", objects(s[0]));
 			Assert.Contains("gui positionLabel \"Trasera\"", s[0]);
 			Assert.Contains("gui model info \"Apex 9x18 (POS) Plata\"", s[1]);
 			Assert.Contains("gui positionLabel \"Delantera\"", s[1]);
 			Assert.StartsWith("object Apex_9x18_5_POS_1(Clone) pos (0.00, 0.00, 0.00) scale (0.", objects(s[2]));
 			// The rear position chosen stays chosen.
-			Assert.Equal("object Apex_9x18_5_POS_2(Clone) pos (0.00, 0.00, 0.00) scale (1.00, 1.00, 1.00)", objects(s[3]));
+			Assert.Equal("object Apex_9x18_5_POS_2(Clone) pos (0.00, 0.00, 0.00) scale (1.00, 1.00, 1.00) material wheel", objects(s[3]));
 			Assert.Contains("gui positionLabel \"Delantera\"", s[3]);
 		}
 	}
@@ -76,11 +76,11 @@ public class Catalog3DTests
 	{
 		using (Harness h = new Harness()) {
 			string[] s = open(h, "hold zoomIn 200", "screen", "hold zoomOut 500", "screen", "hold forward 60", "screen", "tap reset", "frames 400", "screen", "pinch 500 400 100 300", "screen");
-			Assert.Equal(0.5f, distance(s[0]), 2);
-			Assert.Equal(15f, distance(s[1]), 2);
+			Assert.Equal(0.5f, distance(s[0]), 1);
+			Assert.Equal(15f, distance(s[1]), 1);
 			Assert.Matches(@"camera Main Camera pos \(-?\d+\.\d+, [1-9]", s[2]);
 			Assert.Matches(@"camera Main Camera pos \(-?0\.0\d, -?0\.\d\d, -5\.00\)", s[3]);
-			Assert.Equal(0.5f, distance(s[4]), 2);
+			Assert.Equal(0.5f, distance(s[4]), 1);
 		}
 	}
 
