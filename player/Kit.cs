@@ -177,19 +177,8 @@ public static class Kit
 	/// </summary>
 	public static GameObject Cube(string name, Transform parent, string material)
 	{
-		GameObject go = Obj(name, parent);
-		Mesh mesh = new Mesh();
-		List<Vector3> v = new List<Vector3>();
-		for (int i = 0; i < 8; i++) {
-			v.Add(new Vector3((i & 1) - 0.5f, ((i >> 1) & 1) - 0.5f, ((i >> 2) & 1) - 0.5f));
-		}
-		mesh.vertices = v.ToArray();
-		mesh.triangles = new int[] { 0, 2, 1, 1, 2, 3, 4, 5, 6, 5, 7, 6, 0, 1, 4, 1, 5, 4, 2, 6, 3, 3, 6, 7, 0, 4, 2, 2, 4, 6, 1, 3, 5, 3, 7, 5 };
-		mesh.RecalculateBounds();
-		Add<MeshFilter>(go).mesh = mesh;
-		Material m = new Material(Shader.Find("Diffuse"));
-		m.name = material;
-		Add<MeshRenderer>(go).material = m;
+		GameObject go = Engine.Cube(name, material);
+		go.transform.parent = parent;
 		return go;
 	}
 }

@@ -86,6 +86,27 @@ namespace UnityEngine
 		}
 
 		/// <summary>
+		/// A placeholder 3D object: a unit cube mesh centred on its origin, and a renderer with one
+		/// material of that name.
+		/// </summary>
+		public static GameObject Cube(string name, string material)
+		{
+			GameObject go = new GameObject(name);
+			Mesh mesh = new Mesh();
+			Vector3[] vertices = new Vector3[8];
+			for (int i = 0; i < 8; i++) {
+				vertices[i] = new Vector3((i & 1) - 0.5f, ((i >> 1) & 1) - 0.5f, ((i >> 2) & 1) - 0.5f);
+			}
+			mesh.vertices = vertices;
+			mesh.triangles = new int[] { 0, 2, 1, 1, 2, 3, 4, 5, 6, 5, 7, 6, 0, 1, 4, 1, 5, 4, 2, 6, 3, 3, 6, 7, 0, 4, 2, 2, 4, 6, 1, 3, 5, 3, 7, 5 };
+			go.AddComponent<MeshFilter>().mesh = mesh;
+			Material m = new Material(Shader.Find("Diffuse"));
+			m.name = material;
+			go.AddComponent<MeshRenderer>().material = m;
+			return go;
+		}
+
+		/// <summary>
 		/// Destroys the current scene, builds scene index and wakes its objects.
 		/// </summary>
 		public static void LoadScene(int index)
