@@ -1,5 +1,7 @@
 // Stand-in for the Unity engine: meshes as plain arrays of vertices, uv and triangles, with the
 // bounds of their vertices (GUIWrapper measures its screen rects, and so every tap, from them).
+using System.Collections.Generic;
+
 namespace UnityEngine
 {
 	public struct CombineInstance
@@ -11,112 +13,63 @@ namespace UnityEngine
 	public sealed class Mesh : Object
 	{
 		private Vector3[] meshVertices = new Vector3[0];
-		private Vector2[] meshUV = new Vector2[0];
-		private int[] meshTriangles = new int[0];
 		private Bounds meshBounds;
 
-		public Mesh() {}
+		public Vector2[] uv = new Vector2[0];
+		public int[] triangles = new int[0];
 
-		/// <summary>
-		/// A copy of the vertices; setting them copies the array and recomputes the bounds.
-		/// </summary>
 		public Vector3[] vertices {
-			get { return (Vector3[])meshVertices.Clone(); }
+			get { return meshVertices; }
 			set {
-				meshVertices = value == null ? new Vector3[0] : (Vector3[])value.Clone();
+				meshVertices = value;
 				RecalculateBounds();
 			}
 		}
 
-		public Vector2[] uv {
-			get { return (Vector2[])meshUV.Clone(); }
-			set { meshUV = value == null ? new Vector2[0] : (Vector2[])value.Clone(); }
-		}
-
-		public int[] triangles {
-			get { return (int[])meshTriangles.Clone(); }
-			set { meshTriangles = value == null ? new int[0] : (int[])value.Clone(); }
-		}
-
-		/// <summary>
-		/// The box around the vertices in the mesh's own space; zero for an empty mesh.
-		/// </summary>
 		public Bounds bounds {
 			get { return meshBounds; }
 		}
 
 		public void Clear()
 		{
-			meshVertices = new Vector3[0];
-			meshUV = new Vector2[0];
-			meshTriangles = new int[0];
-			meshBounds = new Bounds();
+			vertices = new Vector3[0];
+			uv = new Vector2[0];
+			triangles = new int[0];
 		}
 
 		public void RecalculateBounds()
 		{
-			if (meshVertices.Length == 0) {
-				meshBounds = new Bounds();
-				return;
+			meshBounds = new Bounds();
+			for (int i = 0; i < meshVertices.Length; i++) {
+				if (i == 0) {
+					meshBounds = new Bounds(meshVertices[0], Vector3.zero);
+				}
+				meshBounds.Encapsulate(meshVertices[i]);
 			}
-			Vector3 min = meshVertices[0];
-			Vector3 max = meshVertices[0];
-			for (int i = 1; i < meshVertices.Length; i++) {
-				min = Vector3.Min(min, meshVertices[i]);
-				max = Vector3.Max(max, meshVertices[i]);
-			}
-			meshBounds = new Bounds((min + max) * 0.5f, max - min);
 		}
 
-		/// <summary>
-		/// Nothing to reorder for a renderer that is not there.
-		/// </summary>
 		public void Optimize() {}
 
 		/// <summary>
-		/// Replaces this mesh's content with the given parts: each part's vertices moved by its
-		/// matrix, its triangles shifted past the vertices before it, its uv appended (zeros for a
-		/// part without uv). The bounds are recomputed.
+		/// Replaces the contents with the parts, each moved by its matrix.
 		/// </summary>
 		public void CombineMeshes(CombineInstance[] combine)
 		{
-			int vertexTotal = 0;
-			int triangleTotal = 0;
-			bool anyUV = false;
+			List<Vector3> v = new List<Vector3>();
+			List<Vector2> u = new List<Vector2>();
+			List<int> t = new List<int>();
 			foreach (CombineInstance part in combine) {
-				if (part.mesh == null) {
-					continue;
+				foreach (int index in part.mesh.triangles) {
+					t.Add(index + v.Count);
 				}
-				vertexTotal += part.mesh.meshVertices.Length;
-				triangleTotal += part.mesh.meshTriangles.Length;
-				anyUV |= part.mesh.meshUV.Length > 0;
+				foreach (Vector3 vertex in part.mesh.meshVertices) {
+					v.Add(part.transform.MultiplyPoint(vertex));
+				}
+				u.AddRange(part.mesh.uv);
 			}
-			Vector3[] newVertices = new Vector3[vertexTotal];
-			Vector2[] newUV = anyUV ? new Vector2[vertexTotal] : new Vector2[0];
-			int[] newTriangles = new int[triangleTotal];
-			int v = 0;
-			int t = 0;
-			foreach (CombineInstance part in combine) {
-				Mesh m = part.mesh;
-				if (m == null) {
-					continue;
-				}
-				for (int i = 0; i < m.meshVertices.Length; i++) {
-					newVertices[v + i] = part.transform.MultiplyPoint(m.meshVertices[i]);
-					if (anyUV && i < m.meshUV.Length) {
-						newUV[v + i] = m.meshUV[i];
-					}
-				}
-				for (int i = 0; i < m.meshTriangles.Length; i++) {
-					newTriangles[t + i] = m.meshTriangles[i] + v;
-				}
-				v += m.meshVertices.Length;
-				t += m.meshTriangles.Length;
-			}
-			meshVertices = newVertices;
-			meshUV = newUV;
-			meshTriangles = newTriangles;
-			RecalculateBounds();
+			vertices = v.ToArray();
+			uv = u.ToArray();
+			triangles = t.ToArray();
 		}
 
 		protected internal override void OnObjectDestroyed()
