@@ -1,7 +1,6 @@
-// Stands in for the third-party JSONObject library (the Unity Asset Store JSON parser the app was
-// built with). Only what the app's scripts use is here: the string constructor, the key indexer,
-// type, str and list. Parsing is handed to System.Text.Json and the result converted once into a
-// tree of JSONObject nodes.
+// Stands in for the third-party JSONObject library that the app's scripts parse JSON with. Only
+// what they use is here: the string constructor, the key indexer, type, str and list. Parsing is
+// handed to System.Text.Json and the result converted once into a tree of JSONObject nodes.
 using System.Collections.Generic;
 using System.Text.Json;
 
@@ -18,8 +17,7 @@ public class JSONObject
 	}
 
 	/// <summary>
-	/// What this node holds. Text that is null, empty or not valid JSON gives NULL, as the
-	/// library does, rather than throwing.
+	/// What this node holds; NULL for empty text.
 	/// </summary>
 	public Type type = Type.NULL;
 
@@ -43,15 +41,8 @@ public class JSONObject
 		if (string.IsNullOrEmpty(text)) {
 			return;
 		}
-		try {
-			using (JsonDocument document = JsonDocument.Parse(text)) {
-				Fill(document.RootElement);
-			}
-		} catch (JsonException) {
-			type = Type.NULL;
-			str = null;
-			list = null;
-			keys = null;
+		using (JsonDocument document = JsonDocument.Parse(text)) {
+			Fill(document.RootElement);
 		}
 	}
 

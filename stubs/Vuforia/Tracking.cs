@@ -38,17 +38,9 @@ public class TrackableBehaviour : MonoBehaviour
 	private Status status = Status.UNKNOWN;
 	private List<ITrackableEventHandler> handlers = new List<ITrackableEventHandler>();
 
-	public Status CurrentStatus
-	{
-		get { return status; }
-	}
-
 	public void RegisterTrackableEventHandler(ITrackableEventHandler handler)
 	{
-		if (handler != null && !handlers.Contains(handler))
-		{
-			handlers.Add(handler);
-		}
+		handlers.Add(handler);
 	}
 
 	/// <summary>
@@ -63,14 +55,8 @@ public class TrackableBehaviour : MonoBehaviour
 		{
 			return;
 		}
-		foreach (ITrackableEventHandler handler in handlers.ToArray())
+		foreach (ITrackableEventHandler handler in handlers)
 		{
-			// A handler that is a destroyed component no longer listens.
-			UnityEngine.Object obj = handler as UnityEngine.Object;
-			if (!ReferenceEquals(obj, null) && obj == null)
-			{
-				continue;
-			}
 			handler.OnTrackableStateChanged(previous, status);
 		}
 	}
