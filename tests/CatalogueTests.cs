@@ -116,4 +116,20 @@ public class CatalogueTests
 		Assert.Equal(new Rect(1, -2, 10, -16), a.vert);
 		Assert.Null(FontCharacterInfo.GetCharacterInfo(info, 'B'));
 	}
+
+	/// <summary>
+	/// Nothing in the game calls PlaySFX; the catalogue manager's Awake registers it (and then
+	/// fails on its missing prefabs) once the wheels are loaded.
+	/// </summary>
+	[Fact]
+	public void PlaySFXPlaysAClipUnlessOneIsPlaying()
+	{
+		GameObject go = new GameObject("CatalogManager");
+		AudioSource source = go.AddComponent<AudioSource>();
+		go.AddComponent<Viewer3DManager>().m_sfx = new[] { new AudioClip { name = "first", length = 60 }, new AudioClip { name = "second" } };
+		CatalogManager.PlaySFX(0);
+		CatalogManager.PlaySFX(1);
+		Assert.Equal("first", source.clip.name);
+		Assert.True(source.isPlaying);
+	}
 }
