@@ -81,7 +81,7 @@ public class ConfiguratorTests
 	public void TheCatalogueShowsOnlyTheFittingWheelsAndReturnsToTheStrip()
 	{
 		using (Harness h = new Harness()) {
-			string output = play(h, "tap Catálogo", "wait", "wait", "screen", "tap Volver", "wait", "screen");
+			string output = play(h, "tap Catálogo", "wait", "wait", "screen", "tap Volver", "wait", "screen", "tap Catálogo", "wait", "back", "wait");
 			string[] s = Harness.Screens(output);
 			string catalogue = s[0];
 			Assert.Equal(2, Harness.Lines(catalogue, "wheelButton").Length);
@@ -93,6 +93,8 @@ public class ConfiguratorTests
 			Assert.Contains("scene 3 loaded\nscene 3\n", output);
 			Assert.StartsWith("2\n", s[1]);
 			Assert.Equal(2, Harness.Lines(s[1], "buttonWheel").Length);
+			// The back key goes the same way, since the catalogue was opened from the configurator.
+			Assert.EndsWith("scene 3 loaded\nscene 2 loaded\n", output);
 		}
 	}
 }
