@@ -45,9 +45,6 @@ public static class FontCharacterInfo {
 	}
 
 	public static FontInfo GetFontInfo(int id){
-		if (id < 0 || id >= fontInfos.Count) {
-			return null;
-		}
 		return fontInfos[id];
 	}
 
@@ -55,38 +52,33 @@ public static class FontCharacterInfo {
 	/// The glyph of charCode, or null when the font lacks it.
 	/// </summary>
 	public static CharacterInfo GetCharacterInfo(FontInfo fontInfo, int charCode){
-		CharacterInfo info = null;
-		if (fontInfo != null) {
-			fontInfo.characters.TryGetValue(charCode, out info);
-		}
+		CharacterInfo info;
+		fontInfo.characters.TryGetValue(charCode, out info);
 		return info;
 	}
 
 	private static FontInfo parse(string text){
 		FontInfo fontInfo = new FontInfo();
-		float scaleW = 1;
-		float scaleH = 1;
+		float scaleW = 0;
+		float scaleH = 0;
 		List<Dictionary<string, string>> chars = new List<Dictionary<string, string>>();
 
-		if (text != null) {
-			string[] lines = text.Split('\n');
-			foreach (string line in lines) {
-				string[] tokens = line.Split(new char[]{ ' ', '\t', '\r' }, StringSplitOptions.RemoveEmptyEntries);
-				if (tokens.Length == 0) {
-					continue;
+		foreach (string line in text.Split('\n')) {
+			string[] tokens = line.Split(new char[]{ ' ', '\t', '\r' }, StringSplitOptions.RemoveEmptyEntries);
+			if (tokens.Length == 0) {
+				continue;
+			}
+			Dictionary<string, string> values = getValues(tokens);
+			switch (tokens[0]) {
+				case "common": {
+					fontInfo.lineSpacing = getFloat(values, "lineHeight");
+					scaleW = getFloat(values, "scaleW");
+					scaleH = getFloat(values, "scaleH");
+					break;
 				}
-				Dictionary<string, string> values = getValues(tokens);
-				switch (tokens[0]) {
-					case "common": {
-						fontInfo.lineSpacing = getFloat(values, "lineHeight");
-						scaleW = getFloat(values, "scaleW");
-						scaleH = getFloat(values, "scaleH");
-						break;
-					}
-					case "char": {
-						chars.Add(values);
-						break;
-					}
+				case "char": {
+					chars.Add(values);
+					break;
 				}
 			}
 		}
@@ -122,11 +114,6 @@ public static class FontCharacterInfo {
 	}
 
 	private static float getFloat(Dictionary<string, string> values, string key){
-		string value;
-		float result = 0;
-		if (values.TryGetValue(key, out value)) {
-			float.TryParse(value, NumberStyles.Float, CultureInfo.InvariantCulture, out result);
-		}
-		return result;
+		return float.Parse(values[key], CultureInfo.InvariantCulture);
 	}
 }
