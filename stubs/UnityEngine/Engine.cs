@@ -345,11 +345,6 @@ namespace UnityEngine
 			return r.handle;
 		}
 
-		internal static void StopCoroutines(MonoBehaviour owner)
-		{
-			routines.RemoveAll(r => r.owner == (object)owner);
-		}
-
 		private static void step(Routine r)
 		{
 			try {

@@ -14,8 +14,6 @@ namespace UnityEngine
 		public int layer;
 		public string tag = "Untagged";
 
-		public GameObject() : this("New Game Object") {}
-
 		public GameObject(string name)
 		{
 			this.name = name;
@@ -122,10 +120,6 @@ namespace UnityEngine
 			set { owner.name = value; }
 		}
 
-		public string tag {
-			get { return owner.tag; }
-		}
-
 		public T GetComponent<T>() where T : class
 		{
 			return owner.GetComponent<T>();
@@ -177,9 +171,6 @@ namespace UnityEngine
 			get { return GetComponent<Rigidbody>(); }
 		}
 
-		public Renderer renderer {
-			get { return GetComponent<Renderer>(); }
-		}
 	}
 
 	public class Behaviour : Component
@@ -197,11 +188,6 @@ namespace UnityEngine
 		public Coroutine StartCoroutine(IEnumerator routine)
 		{
 			return Engine.StartCoroutine(this, routine);
-		}
-
-		public void StopAllCoroutines()
-		{
-			Engine.StopCoroutines(this);
 		}
 	}
 }

@@ -24,11 +24,6 @@ namespace UnityEngine
 		/// </summary>
 		protected internal virtual void OnObjectDestroyed() {}
 
-		public override string ToString()
-		{
-			return name + " (" + GetType().Name + ")";
-		}
-
 		public static implicit operator bool(Object o)
 		{
 			return !ReferenceEquals(o, null) && !o.destroyed;
@@ -68,11 +63,6 @@ namespace UnityEngine
 			Engine.DestroyLater(obj);
 		}
 
-		public static void Destroy(Object obj, float delay)
-		{
-			Engine.DestroyLater(obj);
-		}
-
 		public static void DestroyImmediate(Object obj)
 		{
 			Engine.DestroyNow(obj);
@@ -99,12 +89,6 @@ namespace UnityEngine
 				}
 			}
 			return (Object[])found.ToArray(type);
-		}
-
-		public static T FindObjectOfType<T>() where T : Object
-		{
-			Object[] all = FindObjectsOfType(typeof(T));
-			return all.Length > 0 ? (T)all[0] : null;
 		}
 	}
 

@@ -98,21 +98,6 @@ namespace UnityEngine
 
 	public static class Debug
 	{
-		public static void Log(object message)
-		{
-			Console.WriteLine("log: " + message);
-		}
-
-		public static void LogWarning(object message)
-		{
-			Console.WriteLine("warning: " + message);
-		}
-
-		public static void LogError(object message)
-		{
-			Console.WriteLine("error: " + message);
-		}
-
 		public static void LogException(Exception exception)
 		{
 			Console.WriteLine("exception: " + exception.GetType().Name + ": " + exception.Message);

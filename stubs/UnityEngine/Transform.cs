@@ -56,10 +56,6 @@ namespace UnityEngine
 			return children[index];
 		}
 
-		public Transform root {
-			get { return parentTransform == null ? this : parentTransform.root; }
-		}
-
 		public Transform Find(string path)
 		{
 			Transform current = this;
