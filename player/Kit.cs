@@ -148,6 +148,19 @@ public static class Kit
 		return button;
 	}
 
+	/// <summary>
+	/// A touchable zone whose DragGroup scrolls the elements of group 1 one way.
+	/// </summary>
+	public static GUIWrapper DragZone(string name, int width, int height, ANCHOR anchor, float x, float y, float z, bool horizontal)
+	{
+		GUIWrapper zone = Box(name, null, width, height, anchor, x, y, z, true);
+		DragGroup drag = Add<DragGroup>(zone.gameObject);
+		drag.groupID = 1;
+		drag.horizontalDrag = horizontal;
+		drag.verticalDrag = !horizontal;
+		return zone;
+	}
+
 	public static GameObject Camera(string name, bool gui)
 	{
 		GameObject go = Obj(name, null);

@@ -167,12 +167,8 @@ public static partial class Scenes
 	/// </summary>
 	private static WheelSelectorScript catalogSelector()
 	{
-		GUIWrapper zone = Kit.Box("wheelSelector", null, 150, 768, ANCHOR.TOPLEFT, 0, 0, 0, true);
+		GUIWrapper zone = Kit.DragZone("wheelSelector", 150, 768, ANCHOR.TOPLEFT, 0, 0, 0, false);
 		zone.fitY = true;
-		DragGroup drag = Kit.Add<DragGroup>(zone.gameObject);
-		drag.groupID = 1;
-		drag.verticalDrag = true;
-		drag.horizontalDrag = false;
 		WheelSelectorScript selector = Kit.Add<WheelSelectorScript>(zone.gameObject);
 		selector.buttonSeparation = 150;
 

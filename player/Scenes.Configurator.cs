@@ -32,12 +32,7 @@ public static partial class Scenes
 
 			// The list zone fills the space between the bars (668 down to 108); its top holds the
 			// first button, the next ones 150 lower each, so four 110 high buttons fit.
-			GUIWrapper groupCar = Kit.Box("groupCar", null, 420, 560, ANCHOR.TOP, 0, -104, 1, true);
-			DragGroup carDrag = Kit.Add<DragGroup>(groupCar.gameObject);
-			carDrag.groupID = 1;
-			carDrag.verticalDrag = true;
-			carDrag.horizontalDrag = false;
-			configurator.groupCarPrefab = groupCar;
+			configurator.groupCarPrefab = Kit.DragZone("groupCar", 420, 560, ANCHOR.TOP, 0, -104, 1, false);
 			configurator.buttonCarPrefab = Kit.ConfigButton("buttonCar", null, 400, 110, ANCHOR.TOP, 0, 0, 1, string.Empty, 0);
 
 			// Menu buttons: Configurator sets their anchors, positions, labels and ids.
@@ -49,12 +44,8 @@ public static partial class Scenes
 			configurator.catalogPrefab = Kit.ConfigButton("catalog", null, 160, 60, ANCHOR.BOTTOMRIGHT, 0, 0, 6, "Catálogo", -7);
 
 			// The rim strip along the bottom: buttons at x = 25 + 150 i from its left edge.
-			GUIWrapper groupWheel = Kit.Box("groupWheel", null, 1024, 150, ANCHOR.BOTTOM, 0, 0, 1, true);
+			GUIWrapper groupWheel = Kit.DragZone("groupWheel", 1024, 150, ANCHOR.BOTTOM, 0, 0, 1, true);
 			groupWheel.fitX = true;
-			DragGroup wheelDrag = Kit.Add<DragGroup>(groupWheel.gameObject);
-			wheelDrag.groupID = 1;
-			wheelDrag.horizontalDrag = true;
-			wheelDrag.verticalDrag = false;
 			configurator.groupWheelPrefab = groupWheel;
 			GUIWrapper buttonWheel = Kit.Box("buttonWheel", null, 64, 64, ANCHOR.TOPLEFT, 25, -43, 1, true);
 			Kit.Add<WheelButtonScript>(buttonWheel.gameObject);
