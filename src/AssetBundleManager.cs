@@ -59,9 +59,7 @@ public static class AssetBundleManager{
 		string key=getKey(name,version);
 		AssetBundle bundle;
 		if(loadedBundles.TryGetValue(key,out bundle)){
-			if(bundle != null){
-				bundle.Unload(allObjects);
-			}
+			bundle.Unload(allObjects);
 			loadedBundles.Remove(key);
 		}
 	}

@@ -394,7 +394,7 @@ namespace UnityEngine
 				if (r.body != null && (r.frame < Time.frameCount || endOfFrame) && ready(r, endOfFrame)) {
 					step(r);
 				}
-				if (!r.handle.finished && (r.body != null || !r.owner.destroyed)) {
+				if (!r.handle.finished && r.body != null) {
 					keep.Add(r);
 				}
 			}
