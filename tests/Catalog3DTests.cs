@@ -36,9 +36,8 @@ public class Catalog3DTests
 	public void APictureWheelShowsItsPictureAndEveryDiameter()
 	{
 		using (Harness h = new Harness()) {
-			h.StartServer();
-			string scrolled = h.Play("wait", "tap catalog3d", "wait", "wait", "drag 75 100 75 700", "frames 30", "screen");
-			string s = open(h, "drag 75 100 75 700", "frames 30", Harness.TapOn(scrolled, Harness.Colour("THUMB_Classic_5_1")), "wait", "frames 30", "screen").Last();
+			string scrolled = open(h, "drag 75 100 75 700", "frames 30", "screen").Last();
+			string s = Harness.Screens(h.Play("wait", "tap catalog3d", "wait", "wait", "drag 75 100 75 700", "frames 30", Harness.TapOn(scrolled, Harness.Colour("THUMB_Classic_5_1")), "wait", "frames 30", "screen")).Last();
 			Assert.Contains("gui wheelPicture(Clone) tex 128x128 " + Harness.Colour("VIEW_Classic_5_1"), s);
 			Assert.Contains("gui diameters \"15\", 16\"\"", s);
 			Assert.Empty(Harness.Lines(s, "diameterButton("));
