@@ -523,9 +523,8 @@ public class GUIManager : MonoBehaviour {
 			
 			//Drag groups treatment
 			if (!dragged){
-				// Scanning from the end reaches the nearest elements first; the condition i > 0
-				// never tests index 0.
-				for(int i = guiElems.Length-1; i > 0; i--)
+				// Scanning from the end reaches the nearest elements first.
+				for(int i = guiElems.Length-1; i >= 0; i--)
 				{
 					GUIWrapper elem = guiElems[i];
 					if (elem.Visible)
@@ -579,7 +578,7 @@ public class GUIManager : MonoBehaviour {
 				
 				//Looking for button interaction
 				bool pressedOk = false;
-				for(int i = guiElems.Length-1; i > 0; i--)
+				for(int i = guiElems.Length-1; i >= 0; i--)
 				{
 					GUIWrapper elem = guiElems[i];
 					if (elem.Visible)
@@ -662,7 +661,7 @@ public class GUIManager : MonoBehaviour {
 			// selected and has a listener.
 			if (!beginTouchElem){
 				//Look for button with more priority
-				for(int i = guiElems.Length-1; i > 0; i--)
+				for(int i = guiElems.Length-1; i >= 0; i--)
 				{
 					GUIWrapper elem = guiElems[i];
 					if (elem.Visible && elem.Selected && elem.listener != null){
