@@ -1,6 +1,6 @@
 // The player: does the engine host's part for the app's scripts. It builds each scene in code
 // (Scenes.cs), runs the frame loop at 60 frames a second and turns the commands typed on standard
-// input into touches and keys (shared/SCENES.md).
+// input into touches and keys (the commands the README lists).
 using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;

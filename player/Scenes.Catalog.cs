@@ -1,4 +1,4 @@
-// Scenes 3 and 4 of shared/SCENES.md, the catalogue in 3D and in AR: the manager object with its
+// Scenes 3 and 4, the catalogue in 3D and in AR: the manager object with its
 // prefabs (the GUI it instantiates in init), the camera and, in AR, the marks. Every script
 // attached is the project's own; the player only creates and wires it.
 //

@@ -1,4 +1,4 @@
-// Scene 2 of shared/SCENES.md, the configurator: the camera that carries Configurator, and the
+// Scene 2, the configurator: the camera that carries Configurator, and the
 // prefabs Configurator instantiates for each step (car list, wheel strip, photo, wheels). Every
 // script attached is the project's own; the player only creates and wires it.
 using UnityEngine;

@@ -1,4 +1,4 @@
-// The scenes of shared/SCENES.md, built in code with the objects and fields that Unity's scene
+// The app's scenes 0 to 4, built in code with the objects and fields that Unity's scene
 // files would hold, and the `screen` listing. Every script attached is the project's own.
 using System;
 using System.Globalization;

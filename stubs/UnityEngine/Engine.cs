@@ -1,5 +1,5 @@
 // Stand-in for the Unity engine: the host side. It keeps the scene's objects, runs the message
-// methods found by name, the coroutines and the frame of shared/ENGINE.md, loads scenes through a
+// methods found by name, the coroutines and the frame (Frame), loads scenes through a
 // builder that the host hands in, and clones hierarchies for Instantiate.
 using System;
 using System.Collections;
@@ -267,7 +267,8 @@ namespace UnityEngine
 		}
 
 		/// <summary>
-		/// One frame, in the order of shared/ENGINE.md.
+		/// One frame: pending Starts, FixedUpdate, Update, coroutines, LateUpdate, the cameras' render
+		/// messages, end-of-frame coroutines, pending Destroys and a pending scene load.
 		/// </summary>
 		public static void Frame()
 		{
