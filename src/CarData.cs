@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 
 public static class CarData {
 	public class Car{
@@ -141,14 +142,14 @@ public static class CarData {
 		switch(typeDatas.type){
 			case JSONObject.Type.OBJECT:{
 				type.datas=new Data[1];	
-				type.datas[0]=new Data(int.Parse(typeDatas["diameter"].str),int.Parse(typeDatas["hole"].str),float.Parse(typeDatas["pcd"].str),int.Parse(typeDatas["et"].str),typeDatas["bore"].str+";");										
+				type.datas[0]=new Data(int.Parse(typeDatas["diameter"].str),int.Parse(typeDatas["hole"].str),float.Parse(typeDatas["pcd"].str,CultureInfo.InvariantCulture),int.Parse(typeDatas["et"].str),typeDatas["bore"].str+";");										
 				break;
 			}
 			case JSONObject.Type.ARRAY:{
 				type.datas= new Data[typeDatas.list.Count];
 				int ind=0;
 				foreach(JSONObject dataInfo in typeDatas.list){
-					type.datas[ind]=new Data(int.Parse(dataInfo["diameter"].str),int.Parse(dataInfo["hole"].str),float.Parse(dataInfo["pcd"].str),int.Parse(dataInfo["et"].str),dataInfo["bore"].str+";");
+					type.datas[ind]=new Data(int.Parse(dataInfo["diameter"].str),int.Parse(dataInfo["hole"].str),float.Parse(dataInfo["pcd"].str,CultureInfo.InvariantCulture),int.Parse(dataInfo["et"].str),dataInfo["bore"].str+";");
 					ind++;			
 				}
 				break;

@@ -130,21 +130,22 @@ public class Configurator : MonoBehaviour
 		//AR Challenge
 		wheelAnt = (GUIWrapper)Instantiate(wheelAntPrefab);
 		wheelAnt.transform.parent = GUIManagerWrapper.transform;
-		// Assumes a wheel has been selected; WheelButtonScript.selected is set to null after each
-		// photo, so sharing before choosing a wheel would dereference null here.
-		wheelAnt.SetTexture = WheelButtonScript.selected.GetTextureMed;
-		wheelAnt.Visible = true;
+		// WheelButtonScript.selected is set to null after each photo and stays null when no wheel
+		// fits the car; the wheels are then left hidden and the photo is shared alone.
+		bool wheelSelected = WheelButtonScript.selected != null;
+		if(wheelSelected) wheelAnt.SetTexture = WheelButtonScript.selected.GetTextureMed;
+		wheelAnt.Visible = wheelSelected;
 		WheelScript aux = wheelAnt.GetComponent<WheelScript>();
-		aux.backgroundBlack.Visible = true;
-		aux.backgroundBrake.Visible = true;
+		aux.backgroundBlack.Visible = wheelSelected;
+		aux.backgroundBrake.Visible = wheelSelected;
 		
 		wheelPos = (GUIWrapper)Instantiate(wheelPosPrefab);
 		wheelPos.transform.parent = GUIManagerWrapper.transform;
-		wheelPos.SetTexture = WheelButtonScript.selected.GetTextureMed;
-		wheelPos.Visible = true;
+		if(wheelSelected) wheelPos.SetTexture = WheelButtonScript.selected.GetTextureMed;
+		wheelPos.Visible = wheelSelected;
 		aux = wheelPos.GetComponent<WheelScript>();
-		aux.backgroundBlack.Visible = true;
-		aux.backgroundBrake.Visible = true;
+		aux.backgroundBlack.Visible = wheelSelected;
+		aux.backgroundBrake.Visible = wheelSelected;
 		
 		if(Configurator.screenshot != null)
         {

@@ -117,8 +117,7 @@ public class DragGroup : MonoBehaviour {
     }
     public void init()
     {
-        // Must run after the group's buttons are registered; an empty group makes the last-element
-        // lookup below throw.
+        // Must run after the group's buttons are registered; an empty group has no length.
         elements = GUIManager.getGroupElements(groupID);
 
         gWrapp = GetComponent<GUIWrapper>();
@@ -138,7 +137,7 @@ public class DragGroup : MonoBehaviour {
         }
         // Length is the farthest offset plus the last element's size, for example a last button at
         // y = -450 with height 140 gives 590.
-        scrollLength = new Vector2(maxX + allSizes[elements.Length-1].width, maxY + allSizes[elements.Length - 1].height);
+        scrollLength = elements.Length == 0 ? Vector2.zero : new Vector2(maxX + allSizes[elements.Length-1].width, maxY + allSizes[elements.Length - 1].height);
         // step is the average spacing; with 590 over 4 elements it is 147.5.
         step = scrollLength / elements.Length;
 
@@ -170,8 +169,8 @@ public class DragGroup : MonoBehaviour {
 
     private void scrollLimit()
     {
-        // When the content is smaller than the zone, maxPos is negative, but the first check
-        // clamps to zero.
+        // When the content is smaller than the zone, maxPos is negative and the position stays
+        // at zero.
         Vector2 maxPos = scrollLength - dragZoneSize;
         if (scrollPos.x < 0)
         {
@@ -179,7 +178,7 @@ public class DragGroup : MonoBehaviour {
         }
         else if (scrollPos.x > maxPos.x)
         {
-            scrollPos.x = maxPos.x;
+            scrollPos.x = Mathf.Max(maxPos.x, 0.0f);
         }
         if (scrollPos.y < 0)
         {
@@ -187,7 +186,7 @@ public class DragGroup : MonoBehaviour {
         }
         else if (scrollPos.y > maxPos.y)
         {
-            scrollPos.y = maxPos.y;
+            scrollPos.y = Mathf.Max(maxPos.y, 0.0f);
         }
     }
 }

@@ -60,9 +60,8 @@ public class GUICamera : MonoBehaviour
 		{
 			foreach (GUIWrapper guiElem in guiElems)
     	    {
-    	        // Elements are drawn only when the mask and the layer number share no bits; the
-    	        // layer index itself is masked, not a layer bit.
-    	        if ((camera.cullingMask & guiElem.gameObject.layer) == 0)
+    	        // Elements are drawn only when the camera's culling mask holds their layer's bit.
+    	        if ((camera.cullingMask & (1 << guiElem.gameObject.layer)) != 0)
     	        {
     	            guiElem.DrawGUI(camera.cameraToWorldMatrix);
     	        }

@@ -132,8 +132,7 @@ public class GUIManager : MonoBehaviour {
 		return instance.guiElemsByGroup[groupID - 1];
 	}
 	public static GUIWrapper[] getGroupElements(int groupID){
-		// The size comes from the counts made in refresh; elements added later with addElem are
-		// not counted and can overflow this array.
+		// The size comes from the counts made in refresh, which addElem keeps up to date.
 		GUIWrapper[] groupElems = new GUIWrapper[getGroupSize(groupID)];
 		int i  = 0;
 		foreach(GUIWrapper elem in instance.guiElems)
@@ -298,6 +297,8 @@ public class GUIManager : MonoBehaviour {
 			{
 				instance.guiElems[instance.guiElems.Length-1] = guiWrapper;
 			}
+			if (guiWrapper.groupID > 0)
+				instance.guiElemsByGroup[guiWrapper.groupID - 1]++;
 			guiWrapper.iniGUIContent();
 			guiWrapper.invalidate();
 		}
@@ -362,6 +363,12 @@ public class GUIManager : MonoBehaviour {
 			// Child links are cleared here and rebuilt from parent links in the two passes below.
 			elem.nChilds = 0;
 			elem.childs = null;
+		}
+		// A drag group's group exists even while it holds no element, as the configurator's wheel
+		// strip does when no wheel fits the car.
+		foreach(DragGroup dg in dGroups)
+		{
+			if (dg.groupID > maxGroupID) maxGroupID = dg.groupID;
 		}
 		
 		// Previous selections are kept across a refresh for the groups that still exist; IDs above

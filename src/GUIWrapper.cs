@@ -228,12 +228,13 @@ public class GUIWrapper:MonoBehaviour
 		set {
 			text = value;
 			if (_isInit) {
-				// Empty or null text clears the existing mesh instead of laying out glyphs.
+				// Empty or null text clears the existing mesh instead of laying out glyphs; with no
+				// mesh yet, only empty text lays one out.
 				if (text == null || text == String.Empty) {
 					if (mesh != null){
 						mesh.Clear();
 					}
-					else{
+					else if (text != null){
 						createTextMesh();
 					}
 				}
@@ -454,6 +455,7 @@ public class GUIWrapper:MonoBehaviour
 			anchorOffset.y = 1.0f;
 			break;
 		case ANCHOR.FREE:
+		case ANCHOR.BOTTOMLEFT:
 			anchorOffset.x = 0.0f;
 			anchorOffset.y = 0.0f;
 			break;
@@ -484,7 +486,7 @@ public class GUIWrapper:MonoBehaviour
 		}
 		
 		// Replaces the texture size with a size that fits the screen while keeping the aspect
-		// ratio: both sides are divided by the smaller of the two screen-to-texture ratios. The
+		// ratio: both sides are multiplied by the smaller of the two screen-to-texture ratios. The
 		// results are truncated to whole numbers.
 		if (fitAspectRatio) {
 			float scaledWidth = mainTexture.width/refScale2;
@@ -504,8 +506,8 @@ public class GUIWrapper:MonoBehaviour
 				minScale = screenWidth;
 			}
 			
-			textureWidth = (int)(scaledWidth / minScale);
-			textureHeight = (int)(scaledHeight / minScale);
+			textureWidth = (int)(scaledWidth * minScale);
+			textureHeight = (int)(scaledHeight * minScale);
 		}
 		
 		// A negative scale mirrors the quad around the anchor point instead of around its own
@@ -803,6 +805,7 @@ public class GUIWrapper:MonoBehaviour
 			anchorOffset.x -= textFinalMesh.bounds.size.x;
 			break;
 		case ANCHOR.FREE:
+		case ANCHOR.BOTTOMLEFT:
 			anchorOffset.y += vOffset;
 			break;
 		case ANCHOR.BOTTOMRIGHT:
@@ -826,8 +829,8 @@ public class GUIWrapper:MonoBehaviour
 
 	public void DrawGUI (Matrix4x4 cMatrix)
 	{
-		// Draws nothing unless the material's first pass can be set up.
-		if (enabled && visible && _isInit && mainMaterial != null && mainMaterial.SetPass (0)) {
+		// Draws nothing without a mesh, or unless the material's first pass can be set up.
+		if (enabled && visible && _isInit && mesh != null && mainMaterial != null && mainMaterial.SetPass (0)) {
 			Graphics.DrawMeshNow(mesh, cMatrix * transform.localToWorldMatrix);
 		}
 	}
@@ -905,6 +908,7 @@ public class GUIWrapper:MonoBehaviour
 			screenAnchorOffset.y = 1.0f * parentSize.y;
 			break;
 		case ANCHOR.FREE:
+		case ANCHOR.BOTTOMLEFT:
 			screenAnchorOffset.x = 0.0f * parentSize.x;
 			screenAnchorOffset.y = 0.0f * parentSize.y;
 			break;
@@ -951,6 +955,7 @@ public class GUIWrapper:MonoBehaviour
 			textureOffset.y = scale.y * 1.0f;
 			break;
 		case ANCHOR.FREE:
+		case ANCHOR.BOTTOMLEFT:
 			textureOffset.x = 0.0f;
 			textureOffset.y = 0.0f;
 			break;

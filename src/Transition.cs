@@ -122,11 +122,12 @@ public class Transition : MonoBehaviour {
 
 	void OnDestroy(){
 		// Forces the exact end value, since the last increment can overshoot or the time limit can
-		// cut it short.
+		// cut it short. The picture element gets its full scale back instead, as it is reused for
+		// the next wheel, whose transition starts from the scale it finds.
 		if (productType == TransitionProduct.oldProduct) {
 			switch (transitionEffect) {
 			case TransitionEffect.scale:
-				transform.localScale = objectScale * minScaleFactor;
+				transform.localScale = gwElem ? objectScale : objectScale * minScaleFactor;
 				break;
 			case TransitionEffect.fade:
 				productAlpha = 0;

@@ -1,5 +1,6 @@
 using System;
 using System.Collections;
+using System.Globalization;
 using UnityEngine;
 
 /// <summary>
@@ -322,8 +323,8 @@ public static class WheelData
 		case JSONObject.Type.OBJECT:
 			size.searchs = new Search[1];
 			
-			// float.Parse uses the current culture's decimal separator.
-			float pcd = float.Parse (modelSearch ["pcd"].str);
+			// The data always writes pcd with a dot, whatever the device's culture.
+			float pcd = float.Parse (modelSearch ["pcd"].str, CultureInfo.InvariantCulture);
 			int et = int.Parse (modelSearch ["et"].str);
 			// Each bore gets a trailing ';', so "57.1" is stored as "57.1;". getModelsBy matches
 			// bores with a substring test.
@@ -335,7 +336,7 @@ public static class WheelData
 			
 			int b = 0;
 			foreach ( JSONObject textureSearch in modelSearch.list ) {
-				pcd = float.Parse (textureSearch ["pcd"].str);
+				pcd = float.Parse (textureSearch ["pcd"].str, CultureInfo.InvariantCulture);
 				et = int.Parse (textureSearch ["et"].str);
 				bore = textureSearch ["bore"].str + ";";
 				size.searchs [b] = new Search (pcd, et, bore);

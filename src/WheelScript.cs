@@ -133,9 +133,9 @@ public class WheelScript : MonoBehaviour
 	/// </summary>
 	private static void SetScale (float scale)
 	{
-		wheelTextureScale = scale;
 		scale = Mathf.Max (scale, 0.1f);
 		scale = Mathf.Min (scale, 1.0f);
+		wheelTextureScale = scale;
 		Configurator.wheelAnt.SetScale = new Vector2 (scale, scale);
 		Configurator.wheelPos.SetScale = new Vector2 (scale, scale);
 		

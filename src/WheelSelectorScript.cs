@@ -60,7 +60,7 @@ public class WheelSelectorScript : MonoBehaviour
 				foreach ( WheelData.Color color in model.colors ) {
 					// Colours are matched by reference and in order, so AppConfig.colors must
 					// follow the models' colour order. Matching stops once every listed colour is
-					// found.
+					// found; a listed colour without 3D in AR mode is passed over without a button.
 					if ( color == AppConfig.colors [c] ) {
 						if ( !ar || model.has3D ) {
 							WheelButtonScript button = (WheelButtonScript)Instantiate ( buttonPrefab );
@@ -69,11 +69,11 @@ public class WheelSelectorScript : MonoBehaviour
 							
 							wheelButtons [index] = button;
 							index++;
-							c++;
-							
-							if ( c == AppConfig.colors.Length ) {
-								break;
-							}
+						}
+						c++;
+						
+						if ( c == AppConfig.colors.Length ) {
+							break;
 						}
 					}
 				}
@@ -96,6 +96,8 @@ public class WheelSelectorScript : MonoBehaviour
 				}
 			}
 		}
+		// The configurator's selection may list fewer colours than the models have.
+		System.Array.Resize ( ref wheelButtons, index );
 	}
 	
 	public static void OnButtonSelected ()

@@ -50,13 +50,16 @@ public class ConfiguratorTests
 	public void TheWheelsFollowTheChoiceTheFingerAndTheZoomWithinBounds()
 	{
 		using (Harness h = new Harness()) {
-			string[] s = Harness.Screens(play(h, "tap 207 75", "frames 2", "drag 338 310 1000 10", "pinch 500 400 100 300", "frames 2", "screen", "hold zoomOut 120", "screen", "pinch 500 400 100 1000", "frames 2", "screen"));
-			Assert.Equal(3, s.Length);
-			Assert.Contains(Harness.Colour("CONF_Apex_5_2"), Harness.Lines(s[s.Length - 3], "wheelPos")[0]);
+			string[] s = Harness.Screens(play(h, "tap 207 75", "frames 2", "drag 338 310 1000 10", "pinch 500 400 100 300", "frames 2", "screen", "hold zoomOut 120", "screen", "pinch 500 400 100 1000", "frames 2", "screen",
+				"pinch 500 400 100 1000", "frames 2", "tap Guardar", "frames 3", "share-done", "frames 2", "screen"));
+			Assert.Equal(4, s.Length);
+			Assert.Contains(Harness.Colour("CONF_Apex_5_2"), Harness.Lines(s[0], "wheelPos")[0]);
 			// Dragged past the corner: its centre stays at x 874, y 185; pinched to three times 32.
-			Assert.EndsWith("rect (826, 137, 96, 96) touchable", Harness.Lines(s[s.Length - 3], "wheelAnt")[0]);
-			Assert.EndsWith("rect (832, 304, 13, 13) touchable", Harness.Lines(s[s.Length - 2], "wheelPos")[0]);
-			Assert.EndsWith("rect (774, 246, 128, 128) touchable", Harness.Lines(s[s.Length - 1], "wheelPos")[0]);
+			Assert.EndsWith("rect (826, 137, 96, 96) touchable", Harness.Lines(s[0], "wheelAnt")[0]);
+			Assert.EndsWith("rect (832, 304, 13, 13) touchable", Harness.Lines(s[1], "wheelPos")[0]);
+			Assert.EndsWith("rect (774, 246, 128, 128) touchable", Harness.Lines(s[2], "wheelPos")[0]);
+			// Pinched past the largest size, the wheels start again after the share at that size.
+			Assert.EndsWith("rect (774, 246, 128, 128) touchable", Harness.Lines(s[3], "wheelPos")[0]);
 		}
 	}
 
@@ -74,6 +77,26 @@ public class ConfiguratorTests
 			Assert.Empty(Harness.Lines(s[s.Length - 2], "shareAndroid"));
 			Assert.Equal(2, Harness.Lines(s[s.Length - 1], "buttonWheel").Length);
 			Assert.Single(Harness.Lines(s[s.Length - 1], "shareAndroid"));
+		}
+	}
+
+	[Fact]
+	public void GuardarWithNoWheelThatFitsSharesThePhotoAlone()
+	{
+		using (Harness h = new Harness()) {
+			// The Seat's only size takes a pcd that no wheel has.
+			string cars = Path.Combine(h.CopyContent(), "data/app/json/carData.json");
+			string json = File.ReadAllText(cars);
+			int seat = json.LastIndexOf("\"112\"");
+			File.WriteAllText(cars, json.Substring(0, seat) + "\"108\"" + json.Substring(seat + 5));
+			h.StartServer();
+			string output = h.Play("wait", "tap configurator", "wait", "tap Seat", "tap Leon", "tap FR", "tap 17", "wait", "tap Aceptar", "wait", "tap Guardar", "frames 3", "screen", "share-done", "frames 2", "screen");
+			string[] s = Harness.Screens(output);
+			Assert.DoesNotContain("exception", output);
+			Assert.Contains("android: com.brilevan.garlemex.ShareScreenshot.showDialog(", output);
+			Assert.Empty(Harness.Lines(s[0], "wheelAnt"));
+			Assert.Empty(Harness.Lines(s[1], "buttonWheel"));
+			Assert.Single(Harness.Lines(s[1], "shareAndroid"));
 		}
 	}
 
