@@ -140,6 +140,7 @@ public static class AssetRawManager{
                 if (!ConnectionHelper.inProgress(www))
                 {
                     ConnectionHelper.showPopup(PopupType.syncError);
+                    www.Dispose();
                     throw new Exception("Timeout");
                 }
                 yield return null;
@@ -148,6 +149,7 @@ public static class AssetRawManager{
 			yield return www;
 			if (www.error != null){
                 ConnectionHelper.showPopup(PopupType.syncError);
+				www.Dispose();
 				throw new Exception(www.error);
 			}
 			
@@ -155,6 +157,7 @@ public static class AssetRawManager{
                 if (!IsImage(www.bytes))
                 {
                     ConnectionHelper.showPopup(PopupType.syncError);
+                    www.Dispose();
                     throw new Exception("Unable to download asset");
                 }
                 SaveRawDataToDisk(www.bytes,Application.persistentDataPath,fileName);
@@ -163,6 +166,7 @@ public static class AssetRawManager{
                 if (www.text == null)
                 {
                     ConnectionHelper.showPopup(PopupType.syncError);
+                    www.Dispose();
                     throw new Exception("Unable to download asset");
                 }
 				PlayerPrefs.SetString(tempDataBase+fileName,www.text);

@@ -576,7 +576,10 @@ public class GUIManager : MonoBehaviour {
 					if (gestureListener!=null) gestureListener.onGestureRight();
 					dirToChange = 1f;
 				}
-				touched = dragged = false;
+				// The gesture ends the touch: the release below runs now, as after a drag, so
+				// nothing is clicked and no element stays pressed or selected.
+				dragged = true;
+				touchPhase = TouchPhase.Ended;
 			}
 			
 			if (touchPhase == TouchPhase.Ended)

@@ -52,8 +52,9 @@ public class GUIScreenCapture : MonoBehaviour
 		
 		yield return 0;
 		
-		// Throws if no handler is subscribed, since the event is raised without a null check.
-		OnScreenshoot();
+		// Nobody may be waiting for the capture.
+		if (OnScreenshoot != null)
+			OnScreenshoot();
 	}
 
 }

@@ -594,7 +594,8 @@ public class GUIWrapper:MonoBehaviour
 			mesh.triangles = triangles;
 			mesh.uv = uv;
 			
-			mainMaterial.color = color;
+			// The material keeps its alpha, so a fade made with SetAlpha outlasts the rebuild.
+			mainMaterial.color = new Color (color.r, color.g, color.b, mainMaterial.color.a);
 		}
 	}
 	

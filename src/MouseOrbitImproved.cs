@@ -354,8 +354,9 @@ public class MouseOrbitImproved : MonoBehaviour
         if (float.IsNaN(fixFactor) || float.IsInfinity(fixFactor))
             fixFactor = 1.0f;
 
-        // Returns the touch delta in GUI-scale units, divided by GUIWrapper.ScaleBase.
-        return new Vector2(aT.deltaPosition.x / GUIWrapper.ScaleBase, aT.deltaPosition.y / GUIWrapper.ScaleBase);
+        // Returns the touch delta scaled to one frame, in GUI-scale units, divided by
+        // GUIWrapper.ScaleBase.
+        return new Vector2(aT.deltaPosition.x * fixFactor / GUIWrapper.ScaleBase, aT.deltaPosition.y * fixFactor / GUIWrapper.ScaleBase);
     }
 	
 }

@@ -40,8 +40,9 @@ public static class RenderUtils {
 			Material[] mats = r.materials;
 			for (int i = 0; i < mats.Length; i++) 
 			{
-				// Materials whose name contains "Hidden-Material" keep their colour and alpha.
-				if(!mats[i].name.Contains("Hidden-Material"))
+				// Only materials whose name contains materialName change; those whose name contains
+				// "Hidden-Material" keep their colour and alpha.
+				if(mats[i].name.Contains(materialName) && !mats[i].name.Contains("Hidden-Material"))
 				{
 					Color color = mats[i].color;
 					mats[i].color = new Color(color.r,color.g,color.b,alpha);

@@ -15,6 +15,7 @@ public class ShareScreenshotScript : MonoBehaviour {
 		}
 		
 		System.IO.File.WriteAllBytes(screenshotPath, texture.EncodeToPNG());
+		Destroy(texture);
 
 		AndroidJavaObject jo = new AndroidJavaObject("com.brilevan.garlemex.ShareScreenshot");
 		jo.Call("showDialog", screenshotPath);

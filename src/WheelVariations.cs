@@ -77,9 +77,9 @@ public class WheelVariations : MonoBehaviour {
 		int color				= WheelButtonScript.selected.getWheelColor();
 		WheelData.Color Ncolor	= WheelData.getColor(model, color);
 		int index				= 0;
-		// Buttons are centred around zero; with 3 diameters the first sits at -150 and each next
+		// Buttons are centred around zero; with 3 diameters the first sits at -200 and each next
 		// is 200 further right.
-		float maxWidth			= (Ncolor.diameters.Length * 100) / 2f;
+		float maxWidth			= ((Ncolor.diameters.Length - 1) * 200) / 2f;
 
 		availableDiameters = new string[Ncolor.diameters.Length];
 
