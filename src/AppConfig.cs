@@ -5,8 +5,7 @@
 public static class AppConfig {
 
 	/// <summary>
-	/// Build index of each scene. Data, Viewer and Ar are other names for Configurator, Catalog3D
-	/// and CatalogRA.
+	/// Build index of each scene.
 	/// </summary>
 	public enum Scenes{
 		SyncData = 0,
@@ -14,10 +13,7 @@ public static class AppConfig {
 		Configurator,
 		Catalog3D,
 		CatalogRA,
-		Terms,
-		Data = Configurator,
-		Viewer = Catalog3D,
-		Ar = CatalogRA
+		Terms
 	}
 
 	/// <summary>

@@ -12,7 +12,7 @@ public class ChangeSceneManager : MonoBehaviour {
 		
 		if(!newSceneRequested && Input.GetKeyDown(KeyCode.Escape)) {
 			switch(Application.loadedLevel){
-				case (int) AppConfig.Scenes.Viewer:{
+				case (int) AppConfig.Scenes.Catalog3D:{
 					if(AppConfig.models!=null){
 						LoadScene(AppConfig.Scenes.Configurator);
 					}else{
@@ -20,11 +20,11 @@ public class ChangeSceneManager : MonoBehaviour {
 					}
 					break;
 				}					
-				case (int) AppConfig.Scenes.Ar:{
+				case (int) AppConfig.Scenes.CatalogRA:{
 					LoadScene(AppConfig.Scenes.Mainmenu);					
 					break;
 				}
-				case (int) AppConfig.Scenes.Data:{
+				case (int) AppConfig.Scenes.Configurator:{
 					Configurator configurator=Camera.mainCamera.GetComponent<Configurator>();
 					configurator.buttonCLicked(-1);
 					break;
@@ -54,12 +54,12 @@ public class ChangeSceneManager : MonoBehaviour {
 	public static void LoadScene(AppConfig.Scenes scene){
 		if(!instance.newSceneRequested){	
 			switch (Application.loadedLevel) {
-			case (int)AppConfig.Scenes.Viewer:
-			case (int)AppConfig.Scenes.Ar:{
+			case (int)AppConfig.Scenes.Catalog3D:
+			case (int)AppConfig.Scenes.CatalogRA:{
 				WheelVariations.UnloadAllBundles();
 				break;
 			}	
-			case (int)AppConfig.Scenes.Data:{
+			case (int)AppConfig.Scenes.Configurator:{
 				break;
 			}
 			case (int)AppConfig.Scenes.Mainmenu:{
