@@ -98,7 +98,7 @@ public class ARManager : CatalogManager {
         shareButton.transform.parent = GUIManager.Instance.transform;
         ConfigButtonScript fcscript = shareButton.GetComponent<ConfigButtonScript>();
         fcscript.label.text = "Guardar";
-        fcscript.id = -4;
+        fcscript.id = (int)Configurator.MenuConfigurator.SHARE;
 
         cameraScreenshot = (GUIWrapper)GUIWrapper.Instantiate(cameraPrefab);
         cameraScreenshot.transform.parent = GUIManager.Instance.transform;

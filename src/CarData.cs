@@ -62,7 +62,7 @@ public static class CarData {
 		}			
 	}
 	public static void init(){
-		string data=AssetRawManager.getTextData("carData");
+		string data=AssetRawManager.getTextData(SyncData.carDataFile);
 		JSONObject carData=new JSONObject(data);
 		init(carData);
 	}

@@ -26,7 +26,7 @@ public class ChangeSceneManager : MonoBehaviour {
 				}
 				case (int) AppConfig.Scenes.Configurator:{
 					Configurator configurator=Camera.mainCamera.GetComponent<Configurator>();
-					configurator.buttonCLicked(-1);
+					configurator.buttonCLicked((int)Configurator.MenuConfigurator.BACK);
 					break;
 				}
 				case (int) AppConfig.Scenes.Mainmenu:{

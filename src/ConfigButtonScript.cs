@@ -23,11 +23,11 @@ public class ConfigButtonScript : MonoBehaviour {
 		public void onClickButton(GUIWrapper button){				
 			Configurator configurator=Camera.mainCamera.GetComponent<Configurator>();
 			if(configurator==null){
-				if(parent.id==-3){
+				if(parent.id==(int)Configurator.MenuConfigurator.HOME){
 					ChangeSceneManager.LoadScene(AppConfig.Scenes.Mainmenu);	
-				}else if(parent.id==-1){
+				}else if(parent.id==(int)Configurator.MenuConfigurator.BACK){
 					ChangeSceneManager.LoadScene(AppConfig.Scenes.Configurator);	
-				}else if(parent.id==-4){
+				}else if(parent.id==(int)Configurator.MenuConfigurator.SHARE){
 					ARManager ar = GameObject.Find("CatalogManager").GetComponent<ARManager>();
 					ar.startCapture();				
 				}
@@ -41,7 +41,7 @@ public class ConfigButtonScript : MonoBehaviour {
 			if(configurator!=null){
 				configurator.buttonPushed(parent.id);
 			}
-			if(parent.id == -5 || parent.id == -6){
+			if(parent.id == (int)Configurator.MenuConfigurator.ZOOM_IN || parent.id == (int)Configurator.MenuConfigurator.ZOOM_OUT){
 				button.SetColor=new Color(parent.defaultColor.r - 0.25f,parent.defaultColor.g - 0.25f,parent.defaultColor.b - 0.25f,parent.defaultColor.a);
 			}else{
 				button.SetColor=new Color(parent.defaultColor.r + 0.25f,parent.defaultColor.g + 0.25f,parent.defaultColor.b + 0.25f,parent.defaultColor.a);

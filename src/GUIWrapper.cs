@@ -81,7 +81,7 @@ public class GUIWrapper:MonoBehaviour
 	
 	private Vector2 textureOffset = Vector2.zero;
 	private Camera guiCamera;
-	private readonly float scrDiagonalBase = Mathf.Sqrt (1024.0f * 1024.0f + 768.0f * 768.0f);
+	private readonly float scrDiagonalBase = Mathf.Sqrt (scrRefWidth * scrRefWidth + scrRefHeight * scrRefHeight);
 	
 	/// <summary>
 	/// Converts pixels to view units in which the screen height is 2. At 768 px high one pixel is

@@ -115,7 +115,7 @@ public class ObjectMark: MonoBehaviour
 	
 	public void setHiddenMaterial()
 	{
-		RenderUtils.setMaterial(transform, "CYLINDER", CatalogManager.HiddenMaterial);
+		RenderUtils.setMaterial(transform, CatalogManager.cylynderMaterialName, CatalogManager.HiddenMaterial);
 	}
 
 }

@@ -41,8 +41,8 @@ public static class RenderUtils {
 			for (int i = 0; i < mats.Length; i++) 
 			{
 				// Only materials whose name contains materialName change; those whose name contains
-				// "Hidden-Material" keep their colour and alpha.
-				if(mats[i].name.Contains(materialName) && !mats[i].name.Contains("Hidden-Material"))
+				// hiddenMaterialName keep their colour and alpha.
+				if(mats[i].name.Contains(materialName) && !mats[i].name.Contains(CatalogManager.hiddenMaterialName))
 				{
 					Color color = mats[i].color;
 					mats[i].color = new Color(color.r,color.g,color.b,alpha);
@@ -62,7 +62,7 @@ public static class RenderUtils {
 			Material[] mats = r.materials;
 			for (int i = 0; i < mats.Length; i++) 
 			{
-				if(!mats[i].name.Contains("Hidden-Material"))
+				if(!mats[i].name.Contains(CatalogManager.hiddenMaterialName))
 				{
 					Color color = mats[i].color;
 					mats[i].color = new Color(color.r,color.g,color.b,alpha);

@@ -66,7 +66,7 @@ public class SyncPopup : Popup {
 			switch(action)
 			{
 				case SyncAction.restart:
-					if ( Application.loadedLevel == 0 ) {
+					if ( Application.loadedLevel == (int)AppConfig.Scenes.SyncData ) {
 						SyncData.initSync ();
 					} else {
 						PlayerPrefs.SetInt( ConnectionHelper.forceSyncKey, 1 );

@@ -140,7 +140,7 @@ public static class WheelData
 	
 	public static void init ()
 	{
-		string content = AssetRawManager.getTextData ("wheelData");
+		string content = AssetRawManager.getTextData (SyncData.wheelDataFile);
 		JSONObject data = new JSONObject ( content );
 		init (data);
 	}
