@@ -106,7 +106,6 @@ public class DragGroup : MonoBehaviour {
 
     public void resize()
     {
-        float scale = GUIWrapper.ScaleBase;
         Rect dragRect = gWrapp.OriginalRect;
         dragZoneSize = new Vector2(dragRect.width, dragRect.height);
 

@@ -472,31 +472,30 @@ public class GUIWrapper:MonoBehaviour
 		float textureHeight = mainTexture.height;
 		float scaleX = textureScale.x;
 		float scaleY = textureScale.y;
-		float refScale2 = GUIWrapper.ScaleBase;
 		
 		if (fitX) {
 			// Stretches the texture to fill the screen width in reference units, minus the margin.
 			// At 2048 px wide with ScaleBase 2 that is 1024; minus a margin of 24 it is 1000, and
 			// on a 500 px texture scaleX becomes 2.
-			scaleX = (Screen.width / refScale2 - fitMarginHorizontal) / ((float)textureWidth) ;
+			scaleX = (Screen.width / refScale - fitMarginHorizontal) / textureWidth ;
 		}
 		
 		if (fitY) {
-			scaleY = (Screen.height / refScale2 - fitMarginVertical) / ((float)textureHeight) ;
+			scaleY = (Screen.height / refScale - fitMarginVertical) / textureHeight ;
 		}
 		
 		// Replaces the texture size with a size that fits the screen while keeping the aspect
 		// ratio: both sides are multiplied by the smaller of the two screen-to-texture ratios. The
 		// results are truncated to whole numbers.
 		if (fitAspectRatio) {
-			float scaledWidth = mainTexture.width/refScale2;
-			float scaledHeight = mainTexture.height/refScale2;
+			float scaledWidth = mainTexture.width/refScale;
+			float scaledHeight = mainTexture.height/refScale;
 			float minScale = 0;
 			float screenWidth = 0;
 			float screenHeight = 0;
 			
-			screenWidth = Screen.width / refScale2/scaledWidth;			
-			screenHeight = Screen.height / refScale2/scaledHeight;
+			screenWidth = Screen.width / refScale/scaledWidth;			
+			screenHeight = Screen.height / refScale/scaledHeight;
 			
 			
 			
@@ -872,7 +871,7 @@ public class GUIWrapper:MonoBehaviour
 		Vector3 screenAnchorOffset = Vector3.zero;
 		Vector3 parentOffset;
 		Vector2 parentSize;
-		if ((bool)parent) {
+		if (parent) {
 			parentOffset = parent.AbsViewportPosition;
 			parentSize = parent.AbsViewportSize;
 		} else {

@@ -95,14 +95,13 @@ public class ObjectMark: MonoBehaviour
 	{
 		
 		t.localPosition = Vector3.zero;
-		float height = 0;
 		
 		// Half the bounds height is read after localPosition is reset.
 		float productHeight = RenderUtils.getBoundsSize(t).y / 2f;
 
         // Hidden-material marks put the product's centre half its height below the mark. Others
         // put it half its height above.
-        float posY = useHiddenMaterial ? transform.position.y - productHeight : transform.position.y + productHeight + height;
+        float posY = useHiddenMaterial ? transform.position.y - productHeight : transform.position.y + productHeight;
         t.position = new Vector3(transform.position.x, posY, transform.position.z);
 		
 	}

@@ -278,7 +278,6 @@ public static class WheelData
 	private static void fillSizes (JSONObject modelSizes, Diameter diameter)
 	{
 		string size;
-		string aux;
 		string position;
 		int hole;
 		int version;
@@ -288,11 +287,10 @@ public static class WheelData
 			diameter.sizes = new Size[1];
 			
 			size = modelSizes ["size"].str;
-			aux = modelSizes ["position"].str;
+			position = modelSizes ["position"].str;
 			hole = int.Parse (modelSizes ["hole"].str);
 			// A missing version key reads as 0.
 			version = modelSizes ["version"] != null ? int.Parse (modelSizes ["version"].str) : 0;
-			position = aux;
 			diameter.sizes [0] = new Size (size, position, hole, version);
 			
 			fillSearch (modelSizes ["wheel_search"], diameter.sizes [0]);
@@ -304,10 +302,9 @@ public static class WheelData
 			int b = 0;
 			foreach ( JSONObject modelSize in modelSizes.list ) {
 				size = modelSize ["size"].str;
-				aux = modelSize ["position"].str;
+				position = modelSize ["position"].str;
 				hole = int.Parse (modelSize ["hole"].str);
 				version = modelSize ["version"] != null ? int.Parse (modelSize ["version"].str) : 0;
-				position = aux;
 				diameter.sizes [b] = new Size (size, position, hole, version);
 				
 				fillSearch (modelSize ["wheel_search"], diameter.sizes [b]);

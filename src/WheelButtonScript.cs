@@ -92,9 +92,8 @@ public class WheelButtonScript : MonoBehaviour {
 		// would fail here.
 		string size					= color.diameters[0].sizes[0].size;
 		string position				= color.diameters[0].sizes[0].position;
-		string _hole					= color.diameters[0].sizes[0].hole.ToString();
-		hole 							= int.Parse(_hole);
-		wheelName					= model+"_"+size+"_"+_hole+"_"+position+"_"+wheelColor;
+		hole 							= color.diameters[0].sizes[0].hole;
+		wheelName					= model+"_"+size+"_"+hole+"_"+position+"_"+wheelColor;
 	}
 	
 	public string getWheelName()

@@ -17,29 +17,25 @@ public class WheelInfo : MonoBehaviour {
 	}
 
 	public static void setInfo(string modelName, string size, string positionName, string color){
-		GUIWrapper wrapper	= instance.infoShadow;
 		// The position part is left out when the position name is empty.
 		string text	= modelName + " " + size + (positionName != string.Empty ? " (" + positionName + ")" : string.Empty) + " " + color;
 		instance.info.SetText	= text;
-		wrapper.SetText		= text;
+		instance.infoShadow.SetText	= text;
 
-		GUIWrapper wrapperDiameters	= instance.diametersShadow;
 		// The single-wheel form clears the diameter list.
 		text				= string.Empty;
 		instance.diametersWrapper.SetText	= text;
-		wrapperDiameters.SetText			= text;
+		instance.diametersShadow.SetText	= text;
 	}
 
 	public static void setInfo(string modelName, string color, string[] diameters){
-		GUIWrapper wrapper	= instance.infoShadow;
 		string text	= modelName + " " + color;
 		instance.info.SetText	= text;
-		wrapper.SetText		= text;
+		instance.infoShadow.SetText	= text;
 
-		GUIWrapper wrapperDiameters	= instance.diametersShadow;
 		// Example: diameters 17" and 18" show as 17", 18".
 		text				= string.Join(", ", diameters);
 		instance.diametersWrapper.SetText	= text;
-		wrapperDiameters.SetText			= text;
+		instance.diametersShadow.SetText	= text;
 	}
 }
