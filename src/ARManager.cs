@@ -96,9 +96,9 @@ public class ARManager : CatalogManager {
 
         GUIWrapper shareButton = (GUIWrapper)GUIWrapper.Instantiate(shareButtonPrefab);
         shareButton.transform.parent = GUIManager.Instance.transform;
-        ConfigButtonScript fcscript = shareButton.GetComponent<ConfigButtonScript>();
-        fcscript.label.text = "Guardar";
-        fcscript.id = (int)Configurator.MenuConfigurator.SHARE;
+        ConfigButtonScript shareScript = shareButton.GetComponent<ConfigButtonScript>();
+        shareScript.label.text = "Guardar";
+        shareScript.id = (int)Configurator.MenuConfigurator.SHARE;
 
         cameraScreenshot = (GUIWrapper)GUIWrapper.Instantiate(cameraPrefab);
         cameraScreenshot.transform.parent = GUIManager.Instance.transform;

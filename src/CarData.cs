@@ -46,7 +46,7 @@ public static class CarData {
 	
 	public class Search{
 		public int[] et;
-		public float pcb=-1f;
+		public float pcd=-1f;
 		public string mont=string.Empty;
 		public string bore=string.Empty;
 			
@@ -161,8 +161,8 @@ public static class CarData {
 		string[] res=new string[cars.Length];
 		int ind=0;
 		
-		foreach (Car wheel in cars) {
-			res[ind]=wheel.car;
+		foreach (Car car in cars) {
+			res[ind]=car.car;
 			ind++;
 		}	
 		return res;
@@ -223,10 +223,10 @@ public static class CarData {
 		
 		foreach (Data data in type.datas) {
 			if(data.diameter == idDiameter ){
-				if(searchResult.pcb==-1){
+				if(searchResult.pcd==-1){
 					searchResult.et=new int[1];	
 					searchResult.et[0]=data.et;
-					searchResult.pcb=data.pcd;						
+					searchResult.pcd=data.pcd;						
 					searchResult.mont=type.mont;	
 					searchResult.bore=data.bore;
 				}else{

@@ -611,7 +611,7 @@ public class Configurator : MonoBehaviour
 		QCARBehaviourComponent.enabled = false;
 
 		CarData.Search s = CarData.getSearchBy(idCar, idModel, idType, idDiameter);
-		models = WheelData.getModelsBy(idDiameter, s.pcb, s.et, s.mont, s.bore, out colors);
+		models = WheelData.getModelsBy(idDiameter, s.pcd, s.et, s.mont, s.bore, out colors);
 		AppConfig.models = models;
 		AppConfig.colors = colors;
 		// One label per entry in colors, built in the same order as the thumbnails, in the form

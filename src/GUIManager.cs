@@ -392,7 +392,7 @@ public class GUIManager : MonoBehaviour {
 		guiElemsByGroup = new int[maxGroupID];
 		
 		this.dialogElems = new GUIWrapper[nDialogElems];
-		int iterator2 = 0; 
+		int dialogIndex = 0; 
 		
 		for (int i=0; i<guiElems.Length; i++)
 		{
@@ -403,7 +403,7 @@ public class GUIManager : MonoBehaviour {
 			
 			if (guiElems[i].dialogElem)
 			{
-				dialogElems[iterator2++] = guiElems[i];
+				dialogElems[dialogIndex++] = guiElems[i];
 			}
 			
 			if (guiElems[i].parent != null){

@@ -88,11 +88,11 @@ public static class RenderUtils {
 	
 	public static void setAlpha(GUIWrapper gw, float alpha)
 	{
-		GUIWrapper[] renderers = gw.GetComponentsInChildren<GUIWrapper>();
+		GUIWrapper[] wrappers = gw.GetComponentsInChildren<GUIWrapper>();
 		
-		foreach (GUIWrapper r in renderers)
+		foreach (GUIWrapper w in wrappers)
 		{
-			r.SetAlpha = alpha;
+			w.SetAlpha = alpha;
 		}
 		
 	}
@@ -109,11 +109,11 @@ public static class RenderUtils {
 	
 	public static void setVisible(GUIWrapper gw, bool visible)
 	{
-		GUIWrapper[] renderers = gw.GetComponentsInChildren<GUIWrapper>();
+		GUIWrapper[] wrappers = gw.GetComponentsInChildren<GUIWrapper>();
 
-		foreach (GUIWrapper r in renderers)
+		foreach (GUIWrapper w in wrappers)
 		{
-			r.Visible = visible;
+			w.Visible = visible;
 		}
 	
 	}

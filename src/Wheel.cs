@@ -193,7 +193,7 @@ public static class WheelData
 	private static void fillModels (JSONObject wheelModels, Wheel wheel)
 	{
 		string model;
-		bool m_3d = false;
+		bool has3D = false;
 		
 		switch (wheelModels.type) {
 		case JSONObject.Type.OBJECT:
@@ -202,8 +202,8 @@ public static class WheelData
 			model = wheelModels ["model"].str;
 			// has3D is a numeric string; only a value parsing to 1 counts as true, and a
 			// non-numeric value throws FormatException.
-			m_3d = int.Parse (wheelModels ["has3D"].str) == 1;
-			wheel.models [0] = new Model (wheel.brand, model, m_3d);
+			has3D = int.Parse (wheelModels ["has3D"].str) == 1;
+			wheel.models [0] = new Model (wheel.brand, model, has3D);
 			fillColors (wheelModels ["wheel_color"], wheel.models [0]);
 			break;
 		case JSONObject.Type.ARRAY:
@@ -212,8 +212,8 @@ public static class WheelData
 			int b = 0;
 			foreach ( JSONObject wheelModel in wheelModels.list ) {
 				model = wheelModel ["model"].str;
-				m_3d = int.Parse (wheelModel ["has3D"].str) == 1;
-				wheel.models [b] = new Model (wheel.brand, model, m_3d);
+				has3D = int.Parse (wheelModel ["has3D"].str) == 1;
+				wheel.models [b] = new Model (wheel.brand, model, has3D);
 				fillColors (wheelModel ["wheel_color"], wheel.models [b]);
 				b++;
 			}
@@ -332,10 +332,10 @@ public static class WheelData
 			size.searchs = new Search[modelSearch.list.Count];
 			
 			int b = 0;
-			foreach ( JSONObject textureSearch in modelSearch.list ) {
-				pcd = float.Parse (textureSearch ["pcd"].str, CultureInfo.InvariantCulture);
-				et = int.Parse (textureSearch ["et"].str);
-				bore = textureSearch ["bore"].str + ";";
+			foreach ( JSONObject wheelSearch in modelSearch.list ) {
+				pcd = float.Parse (wheelSearch ["pcd"].str, CultureInfo.InvariantCulture);
+				et = int.Parse (wheelSearch ["et"].str);
+				bore = wheelSearch ["bore"].str + ";";
 				size.searchs [b] = new Search (pcd, et, bore);
 				b++;
 			}

@@ -75,16 +75,16 @@ public class WheelVariations : MonoBehaviour {
 		GUIManager.destroyChildElems (diameterButtons);
 		WheelData.Model model	= WheelButtonScript.selected.getWheelModel();
 		int color				= WheelButtonScript.selected.getWheelColor();
-		WheelData.Color Ncolor	= WheelData.getColor(model, color);
+		WheelData.Color modelColor	= WheelData.getColor(model, color);
 		int index				= 0;
 		// Buttons are centred around zero; with 3 diameters the first sits at -200 and each next
 		// is 200 further right.
-		float maxWidth			= ((Ncolor.diameters.Length - 1) * 200) / 2f;
+		float maxWidth			= ((modelColor.diameters.Length - 1) * 200) / 2f;
 
-		availableDiameters = new string[Ncolor.diameters.Length];
+		availableDiameters = new string[modelColor.diameters.Length];
 
 		WheelVariation closestVariation = null;
-		foreach (WheelData.Diameter diameter in Ncolor.diameters) {
+		foreach (WheelData.Diameter diameter in modelColor.diameters) {
 			availableDiameters[index]	= diameter.diameter.ToString() + "\"";
 			WheelVariation diameterButton	= (WheelVariation)Instantiate(DiameterButtonPrefab);
 			diameterButton.guiWrapper.transform.parent= diameterButtons;
@@ -92,7 +92,7 @@ public class WheelVariations : MonoBehaviour {
 			diameterButton.guiWrapper.listener					= new DiameterButtonListener(this);
 			diameterButton.setText(diameter.diameter.ToString());
 			GUIManager.addElem(diameterButton.guiWrapper);
-			diameterButton.setVariation(model.model, color, Ncolor.colorName, diameter.sizes, model.has3D);
+			diameterButton.setVariation(model.model, color, modelColor.colorName, diameter.sizes, model.has3D);
 			// Diameters without a 3D model get a hidden, untouchable button.
 			if (!diameterButton.has3D) {
 				diameterButton.guiWrapper.touchable	= false;

@@ -43,10 +43,10 @@ public class CatalogueTests
 	{
 		CarData.Search search = CarData.getSearchBy(0, 0, 0, 18);
 		Assert.Equal(new[] { 45, 50 }, search.et);
-		Assert.Equal(112f, search.pcb);
+		Assert.Equal(112f, search.pcd);
 		Assert.Equal("ANT", search.mont);
 		Assert.Equal("57.1;", search.bore);
-		Assert.Equal(-1f, CarData.getSearchBy(0, 0, 0, 21).pcb);
+		Assert.Equal(-1f, CarData.getSearchBy(0, 0, 0, 21).pcd);
 	}
 
 	[Fact]
