@@ -83,7 +83,7 @@ public static partial class Scenes
 			manager.ARPrefab = ar.transform;
 
 			// Share, under home; ARManager sets its label and id.
-			manager.shareButtonPrefab = Kit.ConfigButton("share", null, 160, 60, ANCHOR.TOPRIGHT, -40, -100, 6, "Guardar", -4);
+			manager.shareButtonPrefab = Kit.ConfigButton("share", null, 160, 60, ANCHOR.TOPRIGHT, -40, -100, 6, "Guardar", (int)Configurator.MenuConfigurator.SHARE);
 
 			// The frozen capture: stretched to the screen; ARManager puts it at z 99.
 			GUIWrapper capture = Kit.Box("camera", null, 0, 0, ANCHOR.CENTER, 0, 0, 99, false);
@@ -141,7 +141,7 @@ public static partial class Scenes
 
 		// CatalogManager gives home its anchors, position and listener.
 		manager.homePrefab = Kit.Button("home", null, 160, 60, ANCHOR.TOPRIGHT, 0, 0, 6, "Menú");
-		manager.backPrefab = Kit.ConfigButton("back", null, 160, 60, ANCHOR.TOPLEFT, 0, 0, 6, "Volver", -1);
+		manager.backPrefab = Kit.ConfigButton("back", null, 160, 60, ANCHOR.TOPLEFT, 0, 0, 6, "Volver", (int)Configurator.MenuConfigurator.BACK);
 
 		manager.wheelSelectorPrefab = catalogSelector();
 		manager.wheelVariationsPrefab = catalogVariations();

@@ -36,12 +36,12 @@ public static partial class Scenes
 			configurator.buttonCarPrefab = Kit.ConfigButton("buttonCar", null, 400, 110, ANCHOR.TOP, 0, 0, 1, string.Empty, 0);
 
 			// Menu buttons: Configurator sets their anchors, positions, labels and ids.
-			configurator.homePrefab = Kit.ConfigButton("home", null, 160, 60, ANCHOR.TOPRIGHT, 0, 0, 6, "Menú", -3);
-			configurator.backPrefab = Kit.ConfigButton("back", null, 160, 60, ANCHOR.TOPLEFT, 0, 0, 6, "Volver", -1);
-			configurator.takePrefab = Kit.ConfigButton("take", null, 160, 60, ANCHOR.BOTTOMRIGHT, 0, 0, 6, "Aceptar", -2);
-			configurator.shareIOSPrefab = Kit.ConfigButton("shareIOS", null, 160, 60, ANCHOR.TOP, 0, 0, 6, "Guardar", -4);
-			configurator.shareAndroidPrefab = Kit.ConfigButton("shareAndroid", null, 160, 60, ANCHOR.TOP, 0, 0, 6, "Guardar", -4);
-			configurator.catalogPrefab = Kit.ConfigButton("catalog", null, 160, 60, ANCHOR.BOTTOMRIGHT, 0, 0, 6, "Catálogo", -7);
+			configurator.homePrefab = Kit.ConfigButton("home", null, 160, 60, ANCHOR.TOPRIGHT, 0, 0, 6, "Menú", (int)Configurator.MenuConfigurator.HOME);
+			configurator.backPrefab = Kit.ConfigButton("back", null, 160, 60, ANCHOR.TOPLEFT, 0, 0, 6, "Volver", (int)Configurator.MenuConfigurator.BACK);
+			configurator.takePrefab = Kit.ConfigButton("take", null, 160, 60, ANCHOR.BOTTOMRIGHT, 0, 0, 6, "Aceptar", (int)Configurator.MenuConfigurator.TAKE_PHOTO);
+			configurator.shareIOSPrefab = Kit.ConfigButton("shareIOS", null, 160, 60, ANCHOR.TOP, 0, 0, 6, "Guardar", (int)Configurator.MenuConfigurator.SHARE);
+			configurator.shareAndroidPrefab = Kit.ConfigButton("shareAndroid", null, 160, 60, ANCHOR.TOP, 0, 0, 6, "Guardar", (int)Configurator.MenuConfigurator.SHARE);
+			configurator.catalogPrefab = Kit.ConfigButton("catalog", null, 160, 60, ANCHOR.BOTTOMRIGHT, 0, 0, 6, "Catálogo", (int)Configurator.MenuConfigurator.CATALOG);
 
 			// The rim strip along the bottom: buttons at x = 25 + 150 i from its left edge.
 			GUIWrapper groupWheel = Kit.DragZone("groupWheel", 1024, 150, ANCHOR.BOTTOM, 0, 0, 1, true);
@@ -64,10 +64,10 @@ public static partial class Scenes
 			configurator.wheelAntPrefab = cfgWheel("wheelAnt", true);
 			configurator.wheelPosPrefab = cfgWheel("wheelPos", false);
 
-			// Zoom: a panel holding the + (id -5) and - (id -6) buttons.
+			// Zoom: a panel holding the + (ZOOM_IN) and - (ZOOM_OUT) buttons.
 			GUIWrapper zoom = Kit.Box("zoom", null, 160, 150, ANCHOR.RIGHT, 0, 0, 6, false);
-			Kit.ConfigButton("zoomIn", zoom.transform, 160, 65, ANCHOR.TOP, 0, 0, 1, "+", -5);
-			Kit.ConfigButton("zoomOut", zoom.transform, 160, 65, ANCHOR.BOTTOM, 0, 0, 1, "-", -6);
+			Kit.ConfigButton("zoomIn", zoom.transform, 160, 65, ANCHOR.TOP, 0, 0, 1, "+", (int)Configurator.MenuConfigurator.ZOOM_IN);
+			Kit.ConfigButton("zoomOut", zoom.transform, 160, 65, ANCHOR.BOTTOM, 0, 0, 1, "-", (int)Configurator.MenuConfigurator.ZOOM_OUT);
 			configurator.zoomPrefab = zoom;
 
 			configurator.logoPrefab = Kit.Box("logoWrapper", null, 200, 60, ANCHOR.TOPLEFT, 20, -20, 10, false);
